@@ -25,7 +25,7 @@ public class StandInData : IDisposable
         File.WriteAllText(file, text);
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Directory.Delete(Folder, true);
     }

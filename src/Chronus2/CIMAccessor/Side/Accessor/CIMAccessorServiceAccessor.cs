@@ -26,7 +26,11 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
                 {
                     try
                     {
-                        if (obj.State != CommunicationState.Faulted)
+                        if (obj.State == CommunicationState.Created)
+                        {
+                            // 未接続: Mono の WCF はここで接続してから閉じようとするため何もしない
+                        }
+                        else if (obj.State != CommunicationState.Faulted)
                         {
                             obj.Close();
                         }
@@ -165,7 +169,8 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
                                 }
 
                                 // 接続エラー
-                                if (innerException is CommunicationException)
+                                // Mono の net.tcp は接続できないとき SocketException を返す
+                                if (innerException is CommunicationException || innerException is System.Net.Sockets.SocketException)
                                 {
                                     this.Dispose();
 
