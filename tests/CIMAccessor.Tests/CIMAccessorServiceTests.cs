@@ -107,8 +107,8 @@ public class CIMAccessorServiceTests : StandInData
     [Fact]
     public void TheConfigurationFileSetsTheBindingAndPort()
     {
-        var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Welbetor");
-        var config = Path.Combine(folder, "IA", "daltaRix", "Products", "CIMAgent", "Config", CIMAgentConfiguration4Client.Name);
+        var config = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
+            "Welbetor", "IA", "daltaRix", "Products", "CIMAgent", "Config", CIMAgentConfiguration4Client.Name);
         Directory.CreateDirectory(Path.GetDirectoryName(config));
         File.WriteAllText(config, @"<CIMAgentConfiguration>
   <CIMAgentService><ServerBinding PortNumber='34499'/></CIMAgentService>
@@ -133,7 +133,7 @@ public class CIMAccessorServiceTests : StandInData
         }
         finally
         {
-            Directory.Delete(folder, true);
+            File.Delete(config);
         }
     }
 }
