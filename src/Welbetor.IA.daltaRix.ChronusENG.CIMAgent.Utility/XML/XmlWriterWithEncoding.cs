@@ -46,6 +46,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAgent.Utility.XML
         public void SaveFrom(XmlDocument document)
         {
             document.Save(writer);
+            writer.Flush();
         }
 
         public void Close()
@@ -60,11 +61,10 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAgent.Utility.XML
         }
 
         /// <summary>
-        /// The XML text written so far.
+        /// The XML text written: after Close or SaveFrom.
         /// </summary>
         public override string ToString()
         {
-            writer.Flush();
             return text.ToString();
         }
 
