@@ -65,16 +65,6 @@ public class CIMAccessorServiceTests : StandInData
     }
 
     [Fact]
-    public void NoServiceGivesACommunicationError()
-    {
-        host.Close();
-
-        var error = Assert.Throws<CIMException>(() => accessor.GetAgentStatus("PC1"));
-
-        Assert.Same(ErrorCodeDetailCIMAgent.AccessorServiceCommunicationError, error.ErrorCode);
-    }
-
-    [Fact]
     public void GetPCInfoReturnsTheAgentsDataAttachmentsAndAdditionalData()
     {
         foreach (var file in PCInfoXmlTests.AgentData())
@@ -135,5 +125,18 @@ public class CIMAccessorServiceTests : StandInData
         {
             File.Delete(config);
         }
+    }
+}
+
+public class NoCIMAccessorServiceTests
+{
+    [Fact]
+    public void NoServiceGivesACommunicationError()
+    {
+        var accessor = new CIMAccessorFactory("AD1", new ProjectId("P1")).GetAccessor();
+
+        var error = Assert.Throws<CIMException>(() => accessor.GetAgentStatus("PC1"));
+
+        Assert.Same(ErrorCodeDetailCIMAgent.AccessorServiceCommunicationError, error.ErrorCode);
     }
 }
