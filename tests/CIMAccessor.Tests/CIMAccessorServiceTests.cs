@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.ServiceModel;
 using System.Text;
 using System.Xml.Linq;
@@ -59,6 +60,12 @@ public class CIMAccessorServiceTests : StandInData
 
         var authentication = Assert.Throws<CIMUserAuthenticationException>(() => accessor.GetAgentStatus("PC1"));
         Assert.Equal(ErrorCodeDetailCIMAgent.ADServerCommunicationError.ToString(), authentication.ErrorCode.ToString());
+        var stream = new MemoryStream();
+        new BinaryFormatter().Serialize(stream, authentication);
+        stream.Position = 0;
+        var deserialized = (CIMUserAuthenticationException)new BinaryFormatter().Deserialize(stream);
+        Assert.Equal(AgentResult.Failed, deserialized.Result);
+        Assert.Equal(authentication.ErrorCode.ToString(), deserialized.ErrorCode.ToString());
         var accessError = Assert.Throws<CIMException>(() => accessor.GetAgentStatus("PC2"));
         Assert.Equal(ErrorCodeDetailCIMAgent.AccessorServiceTimeoutError.ToString(), accessError.ErrorCode.ToString());
         Assert.False(accessor.GetAgentStatus("PC3").IsEnable);

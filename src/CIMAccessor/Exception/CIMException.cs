@@ -108,6 +108,18 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor
         }
 
         /// <summary>
+        /// Initializes a new instance of the <see cref="CIMException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The info<see cref="SerializationInfo"/></param>
+        /// <param name="context">The context<see cref="StreamingContext"/></param>
+        protected CIMException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            Result = (AgentResult)info.GetValue("Result", typeof(AgentResult));
+            ErrorCode = (ErrorCode)info.GetValue("ErrorCode", typeof(ErrorCode));
+        }
+
+        /// <summary>
         /// Gets a message that describes the current exception.
         /// </summary>
         public override string Message

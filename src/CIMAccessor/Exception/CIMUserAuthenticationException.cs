@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor
 {
@@ -88,6 +89,17 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor
         /// <param name="inner">The inner<see cref="Exception"/></param>
         public CIMUserAuthenticationException(AgentResult result, string errorCode, string msg, Exception inner)
             : base(result, errorCode, msg, inner)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the
+        /// <see cref="CIMUserAuthenticationException"/> class with serialized data.
+        /// </summary>
+        /// <param name="info">The info<see cref="SerializationInfo"/></param>
+        /// <param name="context">The context<see cref="StreamingContext"/></param>
+        protected CIMUserAuthenticationException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }
