@@ -82,6 +82,7 @@ public class CIMAccessorServiceTests : StandInData
         Write("agents/PC1/Attachments/app.ini", "[app]");
         Write("agents/PC1/AdditionalData/SystemDefine/system.dat", "S");
         Write("agents/PC1/AdditionalData/UserDefine/user.dat", "U");
+        Write("agents/PC1/AdditionalData/UserDefine/system.dat", "S2");
         IDictionary<string, string> attachments;
         IDictionary<AdditionalDataType, IDictionary<string, byte[]>> additionalData;
 

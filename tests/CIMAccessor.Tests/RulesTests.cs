@@ -1,5 +1,6 @@
 using System.Linq;
 using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor;
+using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
 using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.DataModel;
 using Xunit;
 
@@ -29,6 +30,16 @@ public class RulesTests
         Assert.False(internalError.BelongsTo(ErrorCodeDetailCIMAgent.ADServerUserAuthDetailCategory));
         Assert.False(internalError.BelongsTo(ErrorCodeDetailCIMAgent.AccesorServiceAccessDetailCategory));
         Assert.False(ErrorCodeDetailCIMAgent.AccessorServiceTimeoutError.BelongsTo(ErrorCodeDetailCIMAgent.AccessorServiceCommunicationError));
+    }
+
+    [Fact]
+    public void MergeResolvesTheSharedKeys()
+    {
+        var attachments = new AttachmentsDictionary { { "a", "1" }, { "b", "2" } }.Merge(new AttachmentsDictionary { { "b", "3" } });
+        var data = new DataDictionary { { "a", "1" }, { "b", "2" } }.Merge(new DataDictionary { { "b", "3" } });
+
+        Assert.Equal(new[] { "a=1", "b=3" }, attachments.Select(p => p.Key + "=" + p.Value));
+        Assert.Equal(new[] { "a=1", "b=3" }, data.Select(p => p.Key + "=" + p.Value));
     }
 
     [Fact]

@@ -167,8 +167,8 @@ ErrorCodeDetailCIMAgent.InternalError;
             IDictionary<string, byte[]> allData = new Dictionary<string, byte[]>();
             foreach (var key in additionalData.Keys)
             {
-                allData = (allData).Concat(additionalData[key]).ToDictionary(x =>
-                x.Key, x => x.Value);
+                allData = (allData).Concat(additionalData[key]).GroupBy(x => x.Key).ToDictionary(x =>
+                x.Key, x => x.Last().Value);
                 merged.Add(key.ConvertToEnum(), additionalData[key]);
             }
 

@@ -23,7 +23,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args
         public AttachmentsDictionary Merge(AttachmentsDictionary dic)
         {
             return new AttachmentsDictionary(
-                this.Concat(dic).ToDictionary(x => x.Key, x => x.Value));
+                this.Concat(dic).GroupBy(x => x.Key).ToDictionary(x => x.Key, x => x.Last().Value));
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args
         public DataDictionary Merge(DataDictionary dic)
         {
             return new DataDictionary(
-                this.Concat(dic).ToDictionary(x => x.Key, x => x.Value));
+                this.Concat(dic).GroupBy(x => x.Key).ToDictionary(x => x.Key, x => x.Last().Value));
         }
     }
 }
