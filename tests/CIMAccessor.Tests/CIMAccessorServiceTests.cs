@@ -8,6 +8,9 @@ using System.Text;
 using System.Xml.Linq;
 using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor;
 using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor;
+using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
+using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result;
+using Welbetor.IA.daltaRix.ChronusENG.CIMAgent.Utility;
 using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.DataModel;
 using Xunit;
 
@@ -147,4 +150,56 @@ public class NoCIMAccessorServiceTests
 
         Assert.Same(ErrorCodeDetailCIMAgent.AccessorServiceCommunicationError, error.ErrorCode);
     }
+
+    [Fact]
+    public void ABrokenChannelIsAbortedAndReconnected()
+    {
+        var channel = new BrokenChannel();
+
+        var error = Assert.Throws<CIMException>(() =>
+            new CIMAccessorServiceAccessor(channel).GetAgentStatus(new AgentAccessArgs("AD1", new ProjectId("P1"), "PC1")));
+
+        Assert.Same(ErrorCodeDetailCIMAgent.AccessorServiceCommunicationError, error.ErrorCode);
+        Assert.Equal(1 + RetryChecker.MaxRetryCount, channel.Created);
+    }
+}
+
+/// <summary>
+/// An open channel whose connection broke: its calls and its Close throw a CommunicationException.
+/// </summary>
+public class BrokenChannel : ICIMAccessorServiceProxyFactory, ICIMAccessorService, ICommunicationObject
+{
+    public int Created;
+
+    public event EventHandler Closed, Closing, Faulted, Opened, Opening;
+
+    public CommunicationState State => CommunicationState.Opened;
+
+    public ICIMAccessorService Create() { Created++; return this; }
+
+    public GetAgentStatusRetVal GetAgentStatus(AgentAccessArgs args) => throw new CommunicationException("broken");
+
+    public GetPCInfoRetVal GetPCInfo(GetPCInfoArgs args) => throw new CommunicationException("broken");
+
+    public void Close() => throw new CommunicationException("broken");
+
+    public void Abort() { }
+
+    public void Close(TimeSpan timeout) => throw new NotSupportedException();
+
+    public IAsyncResult BeginClose(AsyncCallback callback, object state) => throw new NotSupportedException();
+
+    public IAsyncResult BeginClose(TimeSpan timeout, AsyncCallback callback, object state) => throw new NotSupportedException();
+
+    public void EndClose(IAsyncResult result) => throw new NotSupportedException();
+
+    public void Open() => throw new NotSupportedException();
+
+    public void Open(TimeSpan timeout) => throw new NotSupportedException();
+
+    public IAsyncResult BeginOpen(AsyncCallback callback, object state) => throw new NotSupportedException();
+
+    public IAsyncResult BeginOpen(TimeSpan timeout, AsyncCallback callback, object state) => throw new NotSupportedException();
+
+    public void EndOpen(IAsyncResult result) => throw new NotSupportedException();
 }

@@ -39,7 +39,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
                             obj.Abort();
                         }
                     }
-                    catch (ContextMarshalException)
+                    catch (CommunicationException)
                     {
                         obj.Abort();
                     }
