@@ -52,6 +52,10 @@ public class WCFHeaderRWTests
 
             Assert.Equal("PC_Name=PC1,Request_Id=42", echoed);
             Assert.NotNull(holder.OutputWCFHeader["Echo"]);
+
+            var noChannel = new WCFInfoHolder();
+            new WCFHeaderRW(null, noChannel).ReadHeaderToWCFHolder("Echo");
+            Assert.Empty(noChannel.OutputWCFHeader["Echo"]);
         }
         finally
         {

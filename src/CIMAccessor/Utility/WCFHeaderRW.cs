@@ -55,11 +55,11 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Utility
         /// <param name="channel">The channel<see cref="IClientChannel"/></param>
         public WCFHeaderRW(IClientChannel channel)
         {
+            logger = LoggerManager.Instance.GetLoggerByObject(this);
             if (channel == null)
             {
                 return;
             }
-            logger = LoggerManager.Instance.GetLoggerByObject(this);
             scope = new OperationContextScope(channel as IContextChannel);
         }
 
