@@ -237,7 +237,7 @@ GetHeader<IDictionary<string, string>>(name, ns);
             {
                 throw new ArgumentNullException("holder");
             }
-            var headerValues = GeWCFtHeaderValues(LocalName, UriName, true);
+            var headerValues = GeWCFtHeaderValues(LocalName, UriName, ignoreException);
             holder.OutputWCFHeader.Add(methodName, headerValues);
             RecordLog(ReadActionStr, methodName, headerValues);
         }
