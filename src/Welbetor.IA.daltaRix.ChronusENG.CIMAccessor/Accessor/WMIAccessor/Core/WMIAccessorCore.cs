@@ -1,61 +1,147 @@
+using System;
 using System.Collections.Generic;
 using System.Management;
+using Welbetor.IA.daltaRix.ChronusENG.CIMAgent.Utility.XML;
+using Welbetor.IA.daltaRix.ChronusENG.Log;
 
 namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
 {
-    /// <summary>
-    /// Interface of WMI Accessor core.
-    /// </summary>
-    public interface IWMIAccessorCore
+    public class WMIAccessorCore : IWMIAccessorCore
     {
-        /// <summary>
-        /// 指定されたWMIクラスを対象とする ManagementClass オブジェクトを初期化する
-        /// Call GetProperties() method to obtain a list of objects based on conditions.
-        /// </summary>
-        /// <param name="scope">ManagementScope オブジェクトパス．対象となる IP アドレスを指定して実行する</param>
-        /// <param name="path">対象取得用のクラス名</param>
-        void Initialize(string scope, string path);
+        private ManagementClass managementClass;
+        private ILogger logger;
 
-        /// <summary>
-        /// WMIから指定したプロパティ情報を出力する
-        /// ref: http://msdn.microsoft.com/ja-jp/library/cc432084.aspx
-        /// </summary>
-        /// <returns></returns>
-        IList<IDictionary<string, object>> GetProperties();
+        public WMIAccessorCore()
+        {
+            logger = LoggerManager.Instance.GetLoggerByObject(this);
+        }
 
-        /// <summary>
-        /// 戻り値を文字列 (Contains the conversion fullwidth characters) に変換する
-        /// </summary>
-        /// <param name="o">変換したいオブジェクト</param>
-        /// <returns>変換後の文字列</returns>
-        string GetText(object o);
 
-        /// <summary>
-        /// 指定したレジストリパス配下のキー値を列挙する
-        /// </summary>
-        /// <param name="path">レジストリパス</param>
-        /// <returns></returns>
-        string[] EnumKey(string path);
+        #region IWMIAccessorCore
 
-        /// <summary>
-        /// 指定したレジストリパスからString型の値を返す
-        /// </summary>
-        /// <param name="path"></param>
-        /// <returns></returns>
-        string GetStringValue(string path, string valueName);
+        public void Initialize(string scope, string path)
+        {
+            #region Argument Check
 
-        /// <summary>
-        /// 指定したレジストリパスからDWORD型の値を返す
-        /// </summary>
-        /// <param name="path"></param>
-        /// <returns></returns>
-        string GetDWORDValue(string path, string valueName);
+            if (scope == null)
+            {
+                throw new ArgumentNullException("scope");
+            }
+            if (path == null)
+            {
+                throw new ArgumentNullException("path");
+            }
+            #endregion
+            
+            ConnectionOptions connOptions = new ConnectionOptions();
+            ObjectGetOptions objectGetOptions = new ObjectGetOptions();
+            ManagementScope managementScope = new ManagementScope(scope, connOptions);
+            managementClass = new ManagementClass(managementScope, new ManagementPath(path), objectGetOptions);
+        }
 
-        /// <summary>
-        /// date文字列よりDataTime型を返す
-        /// </summary>
-        /// <param name="value"></param>
-        /// <param name="date"></param>
-        bool ParseDate(object value, out System.DateTime date);
+        public IList<IDictionary<string, object>> GetProperties()
+        {
+            var results = new List<IDictionary<string, object>>();
+
+            if (managementClass != null)
+            {
+                foreach (ManagementObject mo in managementClass.GetInstances())
+                {
+                    IDictionary<string, object> properties = new Dictionary<string, object>();
+                    foreach (PropertyData pd in managementClass.Properties)
+                    {
+                        properties.Add(pd.Name, mo.GetPropertyValue(pd.Name));
+                    }
+                    results.Add(properties);
+                }
+            }
+
+            return results;
+        }
+
+        public string GetText(object o)
+        {
+            if (o == null)
+            {
+                return string.Empty;
+            }
+
+            return ResultStringHelper.GetText(o);
+        }
+        
+        private const uint HKEY_LOCAL_MACHINE = 0x80000002;
+        public string[] EnumKey(string path) // method を実行<method invocation>
+        {
+            if (managementClass != null)
+            {
+                ManagementBaseObject inParams = managementClass.GetMethodParameters("EnumKey"); // 呼出して取得
+                inParams["hDefKey"] = HKEY_LOCAL_MACHINE;
+                inParams["sSubKeyName"] = path;
+                ManagementBaseObject outParams = managementClass.InvokeMethod("EnumKey", inParams, null);
+                foreach (PropertyData prop in outParams.Properties)
+                {
+                    // 戻り値はString型の配列として返す
+                    if (prop.Value != null && prop.Name.Equals("sNames"))
+                        return prop.Value as string[];
+                }
+            }
+            return null;
+        }
+
+        public string GetStringValue(string path, string valueName)
+        {
+            if(managementClass != null)
+            {
+                try
+                {
+                    ManagementBaseObject inParams = managementClass.GetMethodParameters("GetStringValue");
+                    inParams["hDefKey"] = HKEY_LOCAL_MACHINE;
+                    inParams["sSubKeyName"] = path;
+                    inParams["sValueName"] = valueName;
+                    ManagementBaseObject outParams = managementClass.InvokeMethod("GetStringValue", inParams, null);
+                    foreach (PropertyData prop in outParams.Properties)
+                    {
+                        if (prop.Value != null && prop.Name.Equals("sValue"))
+                            return prop.Value as string;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    logger.Error("GetStringValue is failed.", ex);
+                }
+            }
+            return null;
+        }
+
+        public string GetDWORDValue(string path, string valueName)
+        {
+            if (managementClass != null)
+            {
+                try
+                {
+                    ManagementBaseObject inParams = managementClass.GetMethodParameters("GetDWORDValue");
+                    inParams["hDefKey"] = HKEY_LOCAL_MACHINE;
+                    inParams["sSubKeyName"] = path;
+                    inParams["sValueName"] = valueName;
+                    ManagementBaseObject outParams = managementClass.InvokeMethod("GetDWORDValue", inParams, null);
+                    foreach (PropertyData prop in outParams.Properties)
+                    {
+                        if (prop.Value != null && prop.Name.Equals("uValue"))
+                            return ((uint)prop.Value).ToString();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    logger.Error("GetDWORDValue is failed.", ex);
+                }
+            }
+            return null;
+        }
+
+        public bool ParseDate(object value, out DateTime date)
+        {
+            return ResultStringHelper.ParseDate(value, out date);
+        }
+        #endregion
     }
 }
