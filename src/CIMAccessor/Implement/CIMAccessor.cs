@@ -63,9 +63,9 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor
         /// <exception cref="CIMException"></exception>
         private static AgentResult getAgentResult(XmlDocument doc)
         {
-            var statusAttribute = (doc.SelectSingleNode("/*/@Status"));
+            var statusAttribute = doc.SelectSingleNode("/*/@Status");
             var agentResult = AgentResult.Failed;
-            if ((statusAttribute == null) || !System.Enum.TryParse<AgentResult>((statusAttribute).Value, out agentResult))
+            if (statusAttribute == null || !System.Enum.TryParse<AgentResult>(statusAttribute.Value, out agentResult))
             {
                 throw new CIMException(AgentResult.Failed, ErrorCodeDetailCIMAgent.AccessorServiceReturnXMLError, "Status attribute not found or invalid in Agent XML: " + doc.OuterXml);
             }
@@ -86,18 +86,15 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor
             }
 
             var errorCodeAttribute = doc.SelectSingleNode("/*/@ErrorCode");
-            var errorCode = (errorCodeAttribute) != null ? ErrorCode.Parse((errorCodeAttribute).Value) :
-
-ErrorCodeDetailCIMAgent.InternalError;
+            var errorCode = errorCodeAttribute != null ? ErrorCode.Parse(errorCodeAttribute.Value) : ErrorCodeDetailCIMAgent.InternalError;
             var messageAttribute = doc.SelectSingleNode("/*/@Message");
-            string message = (messageAttribute) != null ? (messageAttribute).Value : "";
-            if ((errorCode).BelongsTo(ErrorCodeDetailCIMAgent.ADServerUserAuthDetailCategory))
+            string message = messageAttribute != null ? messageAttribute.Value : "";
+            if (errorCode.BelongsTo(ErrorCodeDetailCIMAgent.ADServerUserAuthDetailCategory))
             {
                 throw new CIMUserAuthenticationException(result, errorCode, message);
             }
 
-            if ((errorCode).BelongsTo(ErrorCodeDetailCIMAgent.AccesorServiceAccessDetailCategory))
-
+            if (errorCode.BelongsTo(ErrorCodeDetailCIMAgent.AccesorServiceAccessDetailCategory))
             {
                 throw new CIMException(result, errorCode, message);
             }
@@ -112,42 +109,41 @@ ErrorCodeDetailCIMAgent.InternalError;
         private static void UpdateAgentStatusFromXml(AgentStatus status, string xml)
         {
             var doc = new XmlDocument();
-            (doc).LoadXml(xml);
-            var agentResult = getAgentResult((doc));
-            throwIfError((doc), (agentResult));
-            status.IsEnable = (agentResult) == AgentResult.Success;
-            var commonRevisionNode = (doc).SelectSingleNode("//CommonRevision");
-            if ((commonRevisionNode) != null)
+            doc.LoadXml(xml);
+            var agentResult = getAgentResult(doc);
+            throwIfError(doc, agentResult);
+            status.IsEnable = agentResult == AgentResult.Success;
+            var commonRevisionNode = doc.SelectSingleNode("//CommonRevision");
+            if (commonRevisionNode != null)
             {
-                status.Revision = (commonRevisionNode).InnerText;
+                status.Revision = commonRevisionNode.InnerText;
             }
 
-            var revisionNodes = (doc).SelectNodes("//Revision");
-            if ((revisionNodes) != null)
+            var revisionNodes = doc.SelectNodes("//Revision");
+            if (revisionNodes != null)
             {
-                foreach (XmlNode revisionNode in (revisionNodes))
+                foreach (XmlNode revisionNode in revisionNodes)
                 {
-                    var typeAttribute = (revisionNode).SelectSingleNode("@Type");
-                    string type = (typeAttribute) == null ? string.Empty: (typeAttribute).Value;
+                    var typeAttribute = revisionNode.SelectSingleNode("@Type");
+                    string type = typeAttribute == null ? string.Empty: typeAttribute.Value;
 
-                    var revisionAttribute = (revisionNode).SelectSingleNode("@Revision");
-                    string revision = (revisionAttribute) == null ? string.Empty: (revisionAttribute).Value;
+                    var revisionAttribute = revisionNode.SelectSingleNode("@Revision");
+                    string revision = revisionAttribute == null ? string.Empty: revisionAttribute.Value;
 
-                    var enableRevInfAttribute = (revisionNode).SelectSingleNode("@IsEnableRevInf");
+                    var enableRevInfAttribute = revisionNode.SelectSingleNode("@IsEnableRevInf");
                     bool isEnableRevInf = false;
-                    if (((enableRevInfAttribute) != null) && !bool.TryParse((enableRevInfAttribute).Value, out isEnableRevInf))
+                    if (enableRevInfAttribute != null && !bool.TryParse(enableRevInfAttribute.Value, out isEnableRevInf))
                     {
                         isEnableRevInf = false;
                     }
 
-                    var cimRevisionAttribute = (revisionNode).SelectSingleNode("@CimRevision");
+                    var cimRevisionAttribute = revisionNode.SelectSingleNode("@CimRevision");
                     string cimRevision = string.Empty;
-                    if ((cimRevisionAttribute) != null)
+                    if (cimRevisionAttribute != null)
                     {
-                        cimRevision = (cimRevisionAttribute).Value;
+                        cimRevision = cimRevisionAttribute.Value;
                     }
-                    var productRevision = new ProductRevision((type), (revision), (isEnableRevInf), (cimRevision));
-                    status.Revisions.Add((productRevision));
+                    status.Revisions.Add(new ProductRevision(type, revision, isEnableRevInf, cimRevision));
                 }
             }
         }
@@ -162,13 +158,11 @@ ErrorCodeDetailCIMAgent.InternalError;
         /// IDictionary{string, byte[]}}"/></returns>
         private IDictionary<AdditionalDataType, IDictionary<string, byte[]>> MergeAdditionalDataToAll(IDictionary<EnumIdNamePair<AdditionalDataType>, IDictionary<string, byte[]>> additionalData)
         {
-            var merged = new Dictionary<AdditionalDataType, IDictionary<string,
-                                   byte[]>>();
+            var merged = new Dictionary<AdditionalDataType, IDictionary<string, byte[]>>();
             IDictionary<string, byte[]> allData = new Dictionary<string, byte[]>();
             foreach (var key in additionalData.Keys)
             {
-                allData = (allData).Concat(additionalData[key]).GroupBy(x => x.Key).ToDictionary(x =>
-                x.Key, x => x.Last().Value);
+                allData = allData.Concat(additionalData[key]).GroupBy(x => x.Key).ToDictionary(x => x.Key, x => x.Last().Value);
                 merged.Add(key.ConvertToEnum(), additionalData[key]);
             }
 
@@ -183,25 +177,19 @@ ErrorCodeDetailCIMAgent.InternalError;
         /// cref="AdditionalDataType"/></param>
         /// <returns>The <see
         /// cref="EnumIdNamePair{AdditionalDataType}"/></returns>
-        private EnumIdNamePair<AdditionalDataType>
-
-ConvertAdditionalDataType2EnumIdNamePair(AdditionalDataType
-        additionalDataType)
+        private EnumIdNamePair<AdditionalDataType> ConvertAdditionalDataType2EnumIdNamePair(AdditionalDataType additionalDataType)
         {
             if (additionalDataType != AdditionalDataType.All)
-
             {
                 return new EnumIdNamePair<AdditionalDataType>(additionalDataType);
             }
 
             var combined = AdditionalDataType.None;
-            foreach (AdditionalDataType value in
-
-System.Enum.GetValues(typeof(AdditionalDataType)))
+            foreach (AdditionalDataType value in System.Enum.GetValues(typeof(AdditionalDataType)))
             {
-                if ((value) != AdditionalDataType.All)
+                if (value != AdditionalDataType.All)
                 {
-                    combined |= (value);
+                    combined |= value;
                 }
             }
 
@@ -231,12 +219,8 @@ System.Enum.GetValues(typeof(AdditionalDataType)))
 
             this.adServerIPAddress = adServerIPAddress;
             this.projectId = projectId;
-            this.factory = factory != null ? factory : new
-
-CIMAccessorServiceAccessorFactory();
-            this.wmiFactory = wmiFactory != null ? wmiFactory : new
-
-WMIDataAcquirerFactory();
+            this.factory = factory != null ? factory : new CIMAccessorServiceAccessorFactory();
+            this.wmiFactory = wmiFactory != null ? wmiFactory : new WMIDataAcquirerFactory();
             logger = LoggerManager.Instance.GetLoggerByObject(this);
         }
 
@@ -256,37 +240,35 @@ WMIDataAcquirerFactory();
                 }
 
                 var status = new AgentStatus();
-                (status).IPAddress = ipAddress;
-                (status).IsEnable = false;
-                (status).Revisions = new System.Collections.Generic.List<ProductRevision>();
+                status.IPAddress = ipAddress;
+                status.IsEnable = false;
+                status.Revisions = new List<ProductRevision>();
                 var accessor = factory.GetAccessor();
-                if ((accessor) == null)
+                if (accessor == null)
                 {
                     return (status);
                 }
 
                 try
                 {
-                    var retVal = (accessor).GetAgentStatus(new AgentAccessArgs(adServerIPAddress, projectId, ipAddress));
-                    UpdateAgentStatusFromXml((status), (retVal).XML);
+                    var retVal = accessor.GetAgentStatus(new AgentAccessArgs(adServerIPAddress, projectId, ipAddress));
+                    UpdateAgentStatusFromXml(status, retVal.XML);
                 }
                 catch (ArgumentException argumentException)
                 {
-                    logger.Error("Invalid argument.", (argumentException));
+                    logger.Error("Invalid argument.", argumentException);
                 }
                 catch (CIMException cimException)
                 {
-                    (methodLogger).Result = (cimException).Message;
-                    logger.Error("GetAgentStatus is failed.", (cimException));
+                    methodLogger.Result = cimException.Message;
+                    logger.Error("GetAgentStatus is failed.", cimException);
                     throw;
                 }
                 catch (Exception exception)
                 {
-                    (methodLogger).Result = (exception).Message;
-                    logger.Error("GetAgentStatus is failed with unexpexted Exception.", (exception));
-                    throw new CIMException(AgentResult.Failed,
-
-ErrorCodeDetailCIMAgent.InternalError, "Unexpected Exception.", (exception));
+                    methodLogger.Result = exception.Message;
+                    logger.Error("GetAgentStatus is failed with unexpexted Exception.", exception);
+                    throw new CIMException(AgentResult.Failed, ErrorCodeDetailCIMAgent.InternalError, "Unexpected Exception.", exception);
                 }
 
                 return (status);
@@ -315,17 +297,13 @@ ErrorCodeDetailCIMAgent.InternalError, "Unexpected Exception.", (exception));
 
                 var xml = "";
                 attachments = new Dictionary<string, string>();
-                additionalData = new Dictionary<AdditionalDataType, IDictionary<string,
-
-byte[]>>()
+                additionalData = new Dictionary<AdditionalDataType, IDictionary<string, byte[]>>()
                 {
-                    { AdditionalDataType.All, new Dictionary<string, byte[]>()
-
-},
+                    { AdditionalDataType.All, new Dictionary<string, byte[]>() },
                 };
 
                 var accessor = factory.GetAccessor();
-                if ((accessor) == null)
+                if (accessor == null)
                 {
                     return CreateErrorXml("PCInfo", AgentResult.Failed);
                 }
@@ -333,23 +311,23 @@ byte[]>>()
                 try
                 {
                     var dataTypePair = ConvertAdditionalDataType2EnumIdNamePair(additionalDataType);
-                    var retVal = (accessor).GetPCInfo(new GetPCInfoArgs(adServerIPAddress, projectId, ipAddress, (dataTypePair)));
-                    xml = (retVal).XML;
-                    attachments = (retVal).Attachments;
-                    additionalData = MergeAdditionalDataToAll((retVal).AdditionalData);
+                    var retVal = accessor.GetPCInfo(new GetPCInfoArgs(adServerIPAddress, projectId, ipAddress, dataTypePair));
+                    xml = retVal.XML;
+                    attachments = retVal.Attachments;
+                    additionalData = MergeAdditionalDataToAll(retVal.AdditionalData);
                 }
                 catch (CIMException cimException)
                 {
-                    (methodLogger).Result = (cimException).Message;
-                    logger.Error("GetPCInfo is failed.", (cimException));
+                    methodLogger.Result = cimException.Message;
+                    logger.Error("GetPCInfo is failed.", cimException);
                 }
                 catch (Exception exception)
                 {
-                    (methodLogger).Result = (exception).Message;
-                    logger.Error("GetPCInfo is failed with unexpexted Exception.", (exception));
+                    methodLogger.Result = exception.Message;
+                    logger.Error("GetPCInfo is failed with unexpexted Exception.", exception);
                 }
 
-                if (string.IsNullOrEmpty((xml)))
+                if (string.IsNullOrEmpty(xml))
                 {
                     xml = CreateErrorXml("PCInfo", AgentResult.Failed);
                 }
@@ -375,35 +353,35 @@ byte[]>>()
                 var xml = "";
                 attachments = new Dictionary<string, string>();
                 var acquirer = wmiFactory.GetAccessor();
-                if ((acquirer) == null)
-                    {
-                        return CreateErrorXml("PCInfo", AgentResult.Failed);
-                    }
+                if (acquirer == null)
+                {
+                    return CreateErrorXml("PCInfo", AgentResult.Failed);
+                }
 
                 try
                 {
-                    var retVal = (acquirer).GetPCInfoByWMI(new GetPCInfoByWMIArgs(adServerIPAddress,
+                    var retVal = acquirer.GetPCInfoByWMI(new GetPCInfoByWMIArgs(adServerIPAddress,
                         projectId, ipAddress));
-                    xml = (retVal).XML;
-                    attachments = (retVal).Attachments;
+                    xml = retVal.XML;
+                    attachments = retVal.Attachments;
                 }
                 catch (CIMUserAuthenticationException authenticationException)
                 {
-                    (methodLogger).Result = (authenticationException).Message;
-                    logger.Error("GetPCInfoByWMI is failed.", (authenticationException));
+                    methodLogger.Result = authenticationException.Message;
+                    logger.Error("GetPCInfoByWMI is failed.", authenticationException);
                     xml = CreateErrorXml("PCInfo", AgentResult.PermissionError);
                 }
                 catch (CIMException cimException)
                 {
-                    (methodLogger).Result = (cimException).Message;
-                    logger.Error("GetPCInfoByWMI is failed.", (cimException));
+                    methodLogger.Result = cimException.Message;
+                    logger.Error("GetPCInfoByWMI is failed.", cimException);
                 }
                 catch (Exception exception)
                 {
-                    (methodLogger).Result = (exception).Message;
-                    logger.Error("GetPCInfoByWMI is failed with unexpexted Exception.", (exception));
+                    methodLogger.Result = exception.Message;
+                    logger.Error("GetPCInfoByWMI is failed with unexpexted Exception.", exception);
                 }
-                if (string.IsNullOrEmpty((xml)))
+                if (string.IsNullOrEmpty(xml))
                 {
                     xml = CreateErrorXml("PCInfo", AgentResult.Failed);
                 }

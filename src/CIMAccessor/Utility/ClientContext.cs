@@ -17,10 +17,10 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Utility
             if (OperationContext.Current != null)
             {
                 var properties = OperationContext.Current.IncomingMessageProperties;
-                if ((properties) != null)
+                if (properties != null)
                 {
-                    var endpoint = (properties)[RemoteEndpointMessageProperty.Name] as RemoteEndpointMessageProperty;
-                    if ((endpoint) != null)
+                    var endpoint = properties[RemoteEndpointMessageProperty.Name] as RemoteEndpointMessageProperty;
+                    if (endpoint != null)
                     {
                         return (endpoint).Address;
                     }

@@ -55,7 +55,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Utility
             if (methodName == "")
             {
                 var frame = new StackFrame(1);
-                name = (frame).GetMethod().Name;
+                name = frame.GetMethod().Name;
             }
             else
             {

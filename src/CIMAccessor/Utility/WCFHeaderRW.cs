@@ -13,7 +13,6 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Utility
     /// </summary>
     public class WCFHeaderRW : IWCFHeaderRW, IDisposable
     {
-
         /// <summary>
         /// Defines the WriteActionStr
         /// </summary>
@@ -79,7 +78,6 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Utility
         /// </summary>
         /// <param name="holder_">The holder_<see cref="WCFInfoHolder"/></param>
         public WCFHeaderRW(WCFInfoHolder holder_ = null)
-
         {
             logger = LoggerManager.Instance.GetLoggerByObject(this);
             holder = holder_ == null ? new WCFInfoHolder() : holder_;
@@ -117,9 +115,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Utility
             {
                 throw new ArgumentNullException("name or ns");
             }
-            OperationContext.Current.OutgoingMessageHeaders.Add(MessageHeader.
-
-CreateHeader(name, ns, value));
+            OperationContext.Current.OutgoingMessageHeaders.Add(MessageHeader.CreateHeader(name, ns, value));
         }
 
         /// <summary>
@@ -131,8 +127,7 @@ CreateHeader(name, ns, value));
         /// cref="bool"/></param>
         /// <returns>The <see cref="string"/></returns>
         /// <exception cref="Exception">Exception e. </exception>
-        public string GetWCFtHeaderValue(string name, string ns, bool ignoreException
-= true)
+        public string GetWCFtHeaderValue(string name, string ns, bool ignoreException = true)
         {
             if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(ns))
             {
@@ -148,7 +143,7 @@ CreateHeader(name, ns, value));
                 logger.Warn(string.Format(CultureInfo.InvariantCulture, "Failed to read WCF Header. name={0}, ns={1}, stack trace={2}",
                     name,
                     ns,
-                    (exception).StackTrace));
+                    exception.StackTrace));
                 if (ignoreException)
                 {
                     return string.Empty;
@@ -170,9 +165,7 @@ CreateHeader(name, ns, value));
             {
                 throw new ArgumentNullException("name or ns");
             }
-            OperationContext.Current.OutgoingMessageHeaders.Add(MessageHeader.
-
-CreateHeader(name, ns, value));
+            OperationContext.Current.OutgoingMessageHeaders.Add(MessageHeader.CreateHeader(name, ns, value));
         }
 
         /// <summary>
@@ -193,16 +186,14 @@ CreateHeader(name, ns, value));
 
             try
             {
-                return OperationContext.Current.IncomingMessageHeaders.
-
-GetHeader<IDictionary<string, string>>(name, ns);
+                return OperationContext.Current.IncomingMessageHeaders.GetHeader<IDictionary<string, string>>(name, ns);
             }
             catch (Exception exception)
             {
                 logger.Warn(string.Format(CultureInfo.InvariantCulture, "Failed to read WCF Header. name={0}, ns={1}, stack trace={2}",
                     name,
                     ns,
-                    (exception).StackTrace));
+                    exception.StackTrace));
                 if (ignoreException)
                 {
                     return new Dictionary<string, string>();

@@ -6,7 +6,6 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Utility
     /// Defines the <see cref="WCFInfoHolder" />.
     /// </summary>
     public class WCFInfoHolder
-
     {
         /// <summary>
         /// Defines the inputWCFHeader_
@@ -57,9 +56,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Utility
         public WCFInfoHolder()
         {
             inputWCFHeader_ = new Dictionary<string, string>();
-            outputWCFHeader_ = new Dictionary<string, IDictionary<string,
-
-string>>();
+            outputWCFHeader_ = new Dictionary<string, IDictionary<string, string>>();
         }
 
         /// <summary>
