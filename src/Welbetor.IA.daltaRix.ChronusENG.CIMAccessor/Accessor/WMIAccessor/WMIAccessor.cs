@@ -47,7 +47,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
                 {
                     writer.WriteStartElement("WmiInfo");
                     {
-                        writer.WriteAttributeString("Revision", "R1.03.00");
+                        writer.WriteAttributeString("Revision", AccessorRevision.Revision);
                         writer.WriteAttributeString("ComputerName", ipAddress);
                         writer.WriteAttributeString("DateTime", String.Format("{0}{1}", DateTime.Now.ToString("s"), DateTime.Now.ToString("%K")));
                         writer.WriteAttributeString("Status", AgentResult.Success.ToString());
@@ -148,7 +148,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
                 {
                     writer.WriteStartElement("InstalledSoftware");
                     {
-                        writer.WriteAttributeString("Revision", "R1.03.00");
+                        writer.WriteAttributeString("Revision", AccessorRevision.Revision);
                         writer.WriteAttributeString("ComputerName", ipAddress);
                         writer.WriteAttributeString("DateTime", String.Format("{0}{1}", DateTime.Now.ToString("s"), DateTime.Now.ToString("%K")));
                         writer.WriteAttributeString("Status", AgentResult.Success.ToString());
@@ -177,14 +177,14 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
                                 var DisplayName = core.GetStringValue(fullpath, "DisplayName");
 
                                 // Fail to acquire value under top directry, do not output XML
-                                if (DisplayName == null || DisplayName.ToString() == "")
+                                if (DisplayName == null || DisplayName == "")
                                     continue;
 
                                 // Entries that have a parent are not output.
                                 if (ParentDisplayName != null) continue;
 
                                 // If the value is "1", it is a system component, so exclude it.
-                                if (SystemComponent != null && SystemComponent.ToString() == "1") continue;
+                                if (SystemComponent != null && SystemComponent == "1") continue;
 
                                 // OK DisplayName Output
                                 writer.WriteStartElement("Software");
