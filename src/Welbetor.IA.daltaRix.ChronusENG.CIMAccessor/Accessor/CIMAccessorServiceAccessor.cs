@@ -4,10 +4,9 @@ using System.ServiceModel.Channels;
 using System.ServiceModel;
 using System.ServiceModel.Security;
 using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result;
-using argsA = Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
+using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
 using lib = Welbetor.IA.daltaRix.ChronusENG.CIMAccessor;
-using dm = Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.DataModel;
-using ur = Welbetor.IA.daltaRix.ChronusENG.CIMAgent.Utility;
+using Welbetor.IA.daltaRix.ChronusENG.CIMAgent.Utility;
 using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Utility;
 using Welbetor.IA.daltaRix.ChronusENG.Log;
 namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
@@ -120,7 +119,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
             lock (this.syncObject)
             {
                 var result = default(T);
-                var checker = new ur.RetryChecker();
+                var checker = new RetryChecker();
                 while (true)
                 {
                     this.ConnectIfNotConnected();
@@ -243,14 +242,14 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
         /// <param name="name">メソッド名</param>
         /// <param name="args">引数</param>
         /// <returns>Accessor が保持するデータ</returns>
-        private GetAgentStatusRetVal CallAccessorMethod(string name, argsA.AgentAccessArgs args)
+        private GetAgentStatusRetVal CallAccessorMethod(string name, AgentAccessArgs args)
         {
             var objs = new object[] { args };
 
             return this.CallAccessorMethodCore<GetAgentStatusRetVal>(name, ref objs);
         }
 
-        private GetPCInfoRetVal CallAccessorMethod(string name, argsA.GetPCInfoArgs args)
+        private GetPCInfoRetVal CallAccessorMethod(string name, GetPCInfoArgs args)
         {
             var objs = new object[] { args };
 
@@ -260,12 +259,12 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
 
         #region ICIMAccessorService
 
-        public GetAgentStatusRetVal GetAgentStatus(argsA.AgentAccessArgs args)
+        public GetAgentStatusRetVal GetAgentStatus(AgentAccessArgs args)
         {
             return this.CallAccessorMethod(MethodBase.GetCurrentMethod().Name, args);
         }
 
-        public GetPCInfoRetVal GetPCInfo(argsA.GetPCInfoArgs args)
+        public GetPCInfoRetVal GetPCInfo(GetPCInfoArgs args)
         {
             return this.CallAccessorMethod(MethodBase.GetCurrentMethod().Name, args);
         }

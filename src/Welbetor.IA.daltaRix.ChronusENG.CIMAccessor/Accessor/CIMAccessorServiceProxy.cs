@@ -1,11 +1,10 @@
 namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
 {
     using System.ServiceModel;
-    using argsA = Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
+    using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
     using System.ServiceModel.Channels;
     using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result;
     using System.ServiceModel.Description;
-    using dm = Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.DataModel;
     using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Utility;
     using System.Security.Principal;
     using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor;
@@ -20,12 +19,12 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
         #endregion ctor
 
         #region ICIMAccessorService
-        public GetAgentStatusRetVal GetAgentStatus(argsA.AgentAccessArgs args)
+        public GetAgentStatusRetVal GetAgentStatus(AgentAccessArgs args)
         {
             return this.Channel.GetAgentStatus(args);
         }
 
-        public GetPCInfoRetVal GetPCInfo(argsA.GetPCInfoArgs args)
+        public GetPCInfoRetVal GetPCInfo(GetPCInfoArgs args)
         {
             return this.Channel.GetPCInfo(args);
         }

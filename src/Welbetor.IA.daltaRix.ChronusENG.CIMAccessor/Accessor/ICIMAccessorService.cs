@@ -2,9 +2,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
 {
     using System.ServiceModel;
     using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result;
-    using argsA = Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
-    using lib = Welbetor.IA.daltaRix.ChronusENG.CIMAccessor;
-    using dm = Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.DataModel;
+    using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
     using System.Security.AccessControl;
 using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor;
 
@@ -12,9 +10,9 @@ using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor;
     public interface ICIMAccessorService
     {
         [OperationContract]
-        GetAgentStatusRetVal GetAgentStatus(argsA.AgentAccessArgs args);
+        GetAgentStatusRetVal GetAgentStatus(AgentAccessArgs args);
 
         [OperationContract]
-        GetPCInfoRetVal GetPCInfo(argsA.GetPCInfoArgs args);
+        GetPCInfoRetVal GetPCInfo(GetPCInfoArgs args);
     }
 }

@@ -1,6 +1,6 @@
 namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
 {
-    using argsA=Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
+    using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
     using ret = Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result;
 
     public interface IWMIDataAcquirer
@@ -8,6 +8,6 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
         /// <summary>
         /// WMI情報を取得します。
         /// </summary>
-        ret.GetPCInfoByWMIRetVal GetPCInfoByWMI(argsA.GetPCInfoByWMIArgs args);
+        ret.GetPCInfoByWMIRetVal GetPCInfoByWMI(GetPCInfoByWMIArgs args);
     }
 }

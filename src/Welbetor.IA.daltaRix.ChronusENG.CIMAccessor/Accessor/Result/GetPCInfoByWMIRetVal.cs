@@ -1,9 +1,8 @@
 namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result
 {
-    using argsA=Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
+    using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
     using System;
     using System.Runtime.Serialization;
-    using dm = Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.DataModel;
     using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor;
 
     /// <summary>
@@ -16,7 +15,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result
         /// 添付ファイルを取得または設定します。
         /// </summary>
         [DataMember]
-        public argsA.AttachmentsDictionary Attachments { get; set; }
+        public AttachmentsDictionary Attachments { get; set; }
 
         /// <summary>
         /// <see cref="GetPCInfoByWMIRetVal"/> のインスタンスを初期化します。
@@ -31,7 +30,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result
         /// </summary>
         /// <param name="xml">XML形式のステータス</param>
         public GetPCInfoByWMIRetVal(string xml)
-            : this(xml, new argsA.AttachmentsDictionary())
+            : this(xml, new AttachmentsDictionary())
         {
             // ここは何もしない。
         }
@@ -43,7 +42,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result
         /// <param name="attachments">添付ファイル</param>
         public GetPCInfoByWMIRetVal(
             string xml,
-            argsA.AttachmentsDictionary attachments)
+            AttachmentsDictionary attachments)
             : base(xml)
         {
             if (attachments == null)

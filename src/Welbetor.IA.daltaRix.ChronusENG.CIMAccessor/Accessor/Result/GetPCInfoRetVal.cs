@@ -1,6 +1,6 @@
 namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result
 {
-    using argsA=Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
+    using Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Args;
     using System;
     using System.Collections.Generic;
     using System.Runtime.Serialization;
@@ -17,7 +17,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result
         /// 添付ファイルを取得または設定します。
         /// </summary>
         [DataMember]
-        public argsA.AttachmentsDictionary Attachments { get; set; }
+        public AttachmentsDictionary Attachments { get; set; }
 
         /// <summary>
         /// 可変長表現データを取得または設定します。
@@ -40,7 +40,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result
         public GetPCInfoRetVal(string xml)
             : this(
             xml,
-            new argsA.AttachmentsDictionary(),
+            new AttachmentsDictionary(),
             new Dictionary<dm.EnumIdNamePair<dm.AdditionalDataType>, IDictionary<string, Byte[]>>())
         {
             // ここは何もしない。
@@ -54,7 +54,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor.Result
         /// <param name="additionalData">可変長表現データ</param>
         public GetPCInfoRetVal(
             string xml,
-            argsA.AttachmentsDictionary attachments,
+            AttachmentsDictionary attachments,
             IDictionary<dm.EnumIdNamePair<dm.AdditionalDataType>, IDictionary<string, Byte[]>> additionalData)
             : base(xml)
         {
