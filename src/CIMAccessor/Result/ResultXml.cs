@@ -258,7 +258,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Result
             XmlDocument xmlDoc = GetXmlDocument(key);
             if(xmlDoc != null)
             {
-                using(Closer wa = WriteStartElement(name))
+                using(WriteStartElement(name))
                 {
                     // CIM Agentが返したStatusを解析して、書く
                     AgentResult status;
@@ -320,7 +320,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Result
             XmlDocument xmlDoc = GetXmlDocument(key);
             if(xmlDoc != null)
             {
-                using(Closer wa = WriteStartElement(name))
+                using(WriteStartElement(name))
                 {
                     // CIM Agentが返したStatusを解析して、書く
                     AgentResult status;
@@ -622,7 +622,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Result
         /// </summary>
         protected void WriteLicenseInformation()
         {
-            using(Closer wa = WriteStartElement(Element_Licenses))
+            using(WriteStartElement(Element_Licenses))
             {
                 WriteAttributeStatus(Element_Licenses);
                 var licenses = SelectNodes(Element_Licenses, @"//License");
@@ -651,7 +651,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Result
         /// </summary>
         protected void WritePatchInformation()
         {
-            using(Closer wa = WriteStartElement(Element_Patches))
+            using(WriteStartElement(Element_Patches))
             {
                 WriteAttributeStatus(Element_Patches);
                 var patches = SelectNodes(Element_Patches, @"//Patch");
@@ -689,7 +689,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Result
         /// </summary>
         protected void WriteAV11000Information()
         {
-            using(Closer wa = WriteStartElement(Element_AV11000))
+            using(WriteStartElement(Element_AV11000))
             {
                 WriteAttributeStatus(Element_AV11000);
                 WriteElementString(Element_EngineVersion, Element_AV11000, @"//EngineVersion/text()");
@@ -703,7 +703,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Result
         /// </summary>
         protected void WriteDeviceInformation()
         {
-            using(Closer wa = WriteStartElement(Element_Devices))
+            using(WriteStartElement(Element_Devices))
             {
                 WriteAttributeStatus(Element_Devices);
                 var devices = SelectNodes(Element_Devices, @"//Device");
@@ -743,7 +743,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Result
         /// </summary>
         protected void WriteKnowledgeBaseInformation()
         {
-            using(Closer wa = WriteStartElement(Element_KnowledgeBases))
+            using(WriteStartElement(Element_KnowledgeBases))
             {
                 WriteAttributeStatus(@"KB");
                 var kbs = SelectNodes(@"KB", @"/KB/KB");
@@ -768,7 +768,7 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Result
         /// </summary>
         protected void WriteSoftwareInformation()
         {
-            using(Closer wa = WriteStartElement(Element_Softwares))
+            using(WriteStartElement(Element_Softwares))
             {
                 WriteAttributeStatus(@"InstalledSoftware");
                 var nodes = SelectNodes(@"InstalledSoftware", @"//Software");
