@@ -61,21 +61,21 @@ namespace Welbetor.IA.daltaRix.ChronusENG.CIMAccessor.Accessor
 
                             int index = 0;
                             writer.WriteStartElement(property.Key);
-                            foreach (IDictionary<string, object> result_wmi in core.GetProperties()) // IDictionaryのIListにて、デバイス回数分処理をして保存
+                            foreach (IDictionary<string, object> instanceProperties in core.GetProperties()) // IDictionaryのIListにて、デバイス回数分処理をして保存
                             {
                                 // 項目ごとに開始終了タグを追加
                                 writer.WriteStartElement(property.Key);
                                 writer.WriteAttributeString("index", index.ToString());
 
                                 // List に指定した文字列プロパティを展開
-                                foreach (var keyvalue in property.Value)
+                                foreach (var propertyName in property.Value)
                                 {
                                     object data;
-                                    if (result_wmi.TryGetValue(keyvalue, out data) && data != null)
+                                    if (instanceProperties.TryGetValue(propertyName, out data) && data != null)
                                     {
                                         // XML 情報に変換しつつ全角文字等の置き換えを行う
                                         var text = core.GetText(data);
-                                        writer.WriteElementString(keyvalue, text);
+                                        writer.WriteElementString(propertyName, text);
                                     }
                                 }
                                 index++; // "index" is increment
